@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Galrovo.Driver;
 using Galrovo.Platform;
-using Galrovo.Platform.DBC;
 
 namespace Galrovo.MotionMidware
 {
