@@ -542,9 +542,8 @@ namespace Galrovo.MotionMidware
             {
                 // Speeds are split in proportion to each axis's share of the straight-line length,
                 // so every axis finishes at about the same time. With a speed of 100 and offsets
-                // 3000 and 4000 the length is 5000, giving 60 and 80. disA * disA is computed in
-                // int before the conversion to double, so an offset above about 46340 overflows.
-                total = Math.Sqrt(disA * disA + disB * disB + disC * disC);
+                // 3000 and 4000 the length is 5000, giving 60 and 80.
+                total = Math.Sqrt((double)disA * disA + (double)disB * disB + (double)disC * disC);
                 speedA = (int)(totalSpeed * Math.Abs(disA) / total);
                 speedB = (int)(totalSpeed * Math.Abs(disB) / total);
                 speedC = (int)(totalSpeed * Math.Abs(disC) / total);
@@ -1068,10 +1067,8 @@ namespace Galrovo.MotionMidware
 
         public override bool CM_SetPosInc(Coord pos, int speed)
         {
-            // This passes the last id rather than the next one, so CM_SetPos compares it with
-            // itself plus one and refuses unless the id is 0. At id 0 it only re-anchors, and
-            // CM_SetNum then writes 0.
-            if (!CM_SetPos(myLastPosId_CM, pos, speed))
+            // Adds pos as the point after the last one, then writes the new id as the count.
+            if (!CM_SetPos(myLastPosId_CM + 1, pos, speed))
             {
                 return false;
             }
