@@ -179,9 +179,7 @@ namespace Galrovo.MotionMidware
         /// <returns></returns>
         public override bool WorkingStaOn(bool flag)
         {
-            // Drives DO13, which the enum notes as the alarm lamp. DO12 is the one noted as the
-            // work-state light strip.
-            myAbbSDK.WriteDO((int)OutputType.DO13, (BIT_STA)System.Convert.ToInt32(flag));
+            myAbbSDK.WriteDO((int)OutputType.DO12, (BIT_STA)System.Convert.ToInt32(flag));
             return true;
         }
 
