@@ -2,16 +2,14 @@
 // device memory, for the tests and the example. Of the PLC program it plays only the single-axis
 // move; a test that needs more of the PLC writes that memory itself.
 using System;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 
 namespace Galrovo.Stubs
 {
     /// <summary>
     /// An SLMP server on 127.0.0.1 serving batch reads and writes of X, Y, M, D and SD.
     /// </summary>
-    public class Fx5uPlc : IDisposable
+    public class Fx5uPlc : LoopbackServer
     {
         /// <summary>
         /// Bit devices M, X and Y.
@@ -26,77 +24,35 @@ namespace Galrovo.Stubs
         public ushort[] D = new ushort[4096];
         public ushort[] SD = new ushort[8192];
 
-        private TcpListener myListener;
         private object myLock = new object();
 
         /// <summary>
         /// Starts listening on 127.0.0.1:port; port 0 takes a free port.
         /// </summary>
-        public Fx5uPlc(int port = 0)
+        public Fx5uPlc(int port = 0) : base(port)
         {
-            myListener = new TcpListener(IPAddress.Loopback, port);
-            myListener.Start();
-            new Thread(Accept) { IsBackground = true }.Start();
         }
 
         /// <summary>
-        /// The port it listens on.
+        /// Answers one request after another.
         /// </summary>
-        public int Port
+        protected override void Serve(NetworkStream stream)
         {
-            get { return ((IPEndPoint)myListener.LocalEndpoint).Port; }
-        }
-
-        /// <summary>
-        /// Stops listening.
-        /// </summary>
-        public void Dispose()
-        {
-            myListener.Stop();
-        }
-
-        private void Accept()
-        {
-            try
+            while (true)
             {
-                while (true)
-                {
-                    TcpClient client = myListener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
-        private void Serve(TcpClient client)
-        {
-            using (client)
-            {
-                try
-                {
-                    NetworkStream stream = client.GetStream();
-                    while (true)
-                    {
-                        byte[] head = new byte[9];
-                        stream.ReadExactly(head, 0, 9);
-                        byte[] body = new byte[BitConverter.ToUInt16(head, 7)];
-                        stream.ReadExactly(body, 0, body.Length);
-                        byte[] data;
-                        ushort endCode = Handle(body, out data);
-                        byte[] resp = new byte[11 + data.Length];
-                        resp[0] = 0xD0;
-                        Array.Copy(head, 2, resp, 2, 5);
-                        BitConverter.GetBytes((ushort)(2 + data.Length)).CopyTo(resp, 7);
-                        BitConverter.GetBytes(endCode).CopyTo(resp, 9);
-                        data.CopyTo(resp, 11);
-                        stream.Write(resp, 0, resp.Length);
-                    }
-                }
-                catch (Exception)
-                {
-                }
+                byte[] head = new byte[9];
+                stream.ReadExactly(head, 0, 9);
+                byte[] body = new byte[BitConverter.ToUInt16(head, 7)];
+                stream.ReadExactly(body, 0, body.Length);
+                byte[] data;
+                ushort endCode = Handle(body, out data);
+                byte[] resp = new byte[11 + data.Length];
+                resp[0] = 0xD0;
+                Array.Copy(head, 2, resp, 2, 5);
+                BitConverter.GetBytes((ushort)(2 + data.Length)).CopyTo(resp, 7);
+                BitConverter.GetBytes(endCode).CopyTo(resp, 9);
+                data.CopyTo(resp, 11);
+                stream.Write(resp, 0, resp.Length);
             }
         }
 

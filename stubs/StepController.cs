@@ -2,9 +2,7 @@
 // output block and the controller's input block, for the tests and the example. After every
 // write it answers the handshakes as the controller does; nothing else happens by itself.
 using System;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 
 namespace Galrovo.Stubs
 {
@@ -13,7 +11,7 @@ namespace Galrovo.Stubs
     /// block and read input registers (4) from the input block; each slot is two registers,
     /// high word first.
     /// </summary>
-    public class StepController : IDisposable
+    public class StepController : LoopbackServer
     {
         /// <summary>
         /// The output block, written by the library.
@@ -25,77 +23,35 @@ namespace Galrovo.Stubs
         /// </summary>
         public int[] In = new int[10];
 
-        private TcpListener myListener;
         private object myLock = new object();
 
         /// <summary>
         /// Starts listening on 127.0.0.1:port; port 0 takes a free port.
         /// </summary>
-        public StepController(int port = 0)
+        public StepController(int port = 0) : base(port)
         {
             In[2] = 1;
-            myListener = new TcpListener(IPAddress.Loopback, port);
-            myListener.Start();
-            new Thread(Accept) { IsBackground = true }.Start();
         }
 
         /// <summary>
-        /// The port it listens on.
+        /// Answers one request after another.
         /// </summary>
-        public int Port
+        protected override void Serve(NetworkStream stream)
         {
-            get { return ((IPEndPoint)myListener.LocalEndpoint).Port; }
-        }
-
-        /// <summary>
-        /// Stops listening.
-        /// </summary>
-        public void Dispose()
-        {
-            myListener.Stop();
-        }
-
-        private void Accept()
-        {
-            try
+            while (true)
             {
-                while (true)
-                {
-                    TcpClient client = myListener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
-        private void Serve(TcpClient client)
-        {
-            using (client)
-            {
-                try
-                {
-                    NetworkStream stream = client.GetStream();
-                    while (true)
-                    {
-                        byte[] head = new byte[7];
-                        stream.ReadExactly(head, 0, 7);
-                        byte[] pdu = new byte[(head[4] << 8 | head[5]) - 1];
-                        stream.ReadExactly(pdu, 0, pdu.Length);
-                        byte[] answer = Handle(pdu);
-                        byte[] resp = new byte[7 + answer.Length];
-                        Array.Copy(head, resp, 4);
-                        resp[4] = (byte)((answer.Length + 1) >> 8);
-                        resp[5] = (byte)(answer.Length + 1);
-                        resp[6] = head[6];
-                        answer.CopyTo(resp, 7);
-                        stream.Write(resp, 0, resp.Length);
-                    }
-                }
-                catch (Exception)
-                {
-                }
+                byte[] head = new byte[7];
+                stream.ReadExactly(head, 0, 7);
+                byte[] pdu = new byte[(head[4] << 8 | head[5]) - 1];
+                stream.ReadExactly(pdu, 0, pdu.Length);
+                byte[] answer = Handle(pdu);
+                byte[] resp = new byte[7 + answer.Length];
+                Array.Copy(head, resp, 4);
+                resp[4] = (byte)((answer.Length + 1) >> 8);
+                resp[5] = (byte)(answer.Length + 1);
+                resp[6] = head[6];
+                answer.CopyTo(resp, 7);
+                stream.Write(resp, 0, resp.Length);
             }
         }
 

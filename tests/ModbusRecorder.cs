@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using Galrovo.Stubs;
 
 namespace Galrovo.Tests
 {
@@ -10,23 +8,14 @@ namespace Galrovo.Tests
     /// Passes Modbus TCP frames unchanged between STEPSDK and the stand-in controller, keeping
     /// the output block of every write, so a test sees each command code that went out.
     /// </summary>
-    public class ModbusRecorder : IDisposable
+    public class ModbusRecorder : LoopbackServer
     {
-        private TcpListener myListener;
         private int myTarget;
         private List<int[]> myWrites = new List<int[]>();
 
-        public ModbusRecorder(int targetPort)
+        public ModbusRecorder(int targetPort) : base(0)
         {
             myTarget = targetPort;
-            myListener = new TcpListener(IPAddress.Loopback, 0);
-            myListener.Start();
-            new Thread(Accept) { IsBackground = true }.Start();
-        }
-
-        public int Port
-        {
-            get { return ((IPEndPoint)myListener.LocalEndpoint).Port; }
         }
 
         /// <summary>
@@ -43,57 +32,29 @@ namespace Galrovo.Tests
             }
         }
 
-        public void Dispose()
+        protected override void Serve(NetworkStream from)
         {
-            myListener.Stop();
-        }
-
-        private void Accept()
-        {
-            try
-            {
-                while (true)
-                {
-                    TcpClient client = myListener.AcceptTcpClient();
-                    new Thread(() => Relay(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
-        private void Relay(TcpClient client)
-        {
-            using (client)
             using (TcpClient server = new TcpClient("127.0.0.1", myTarget))
             {
-                try
+                NetworkStream to = server.GetStream();
+                while (true)
                 {
-                    NetworkStream from = client.GetStream();
-                    NetworkStream to = server.GetStream();
-                    while (true)
+                    byte[] request = ReadFrame(from);
+                    if (request[7] == 16 && request[8] == 0 && request[9] == 0)
                     {
-                        byte[] request = ReadFrame(from);
-                        if (request[7] == 16 && request[8] == 0 && request[9] == 0)
+                        int[] block = new int[(request.Length - 13) / 4];
+                        for (int i = 0; i < block.Length; i++)
                         {
-                            int[] block = new int[(request.Length - 13) / 4];
-                            for (int i = 0; i < block.Length; i++)
-                            {
-                                int o = 13 + i * 4;
-                                block[i] = request[o] << 24 | request[o + 1] << 16 | request[o + 2] << 8 | request[o + 3];
-                            }
-                            lock (myWrites)
-                            {
-                                myWrites.Add(block);
-                            }
+                            int o = 13 + i * 4;
+                            block[i] = request[o] << 24 | request[o + 1] << 16 | request[o + 2] << 8 | request[o + 3];
                         }
-                        to.Write(request);
-                        from.Write(ReadFrame(to));
+                        lock (myWrites)
+                        {
+                            myWrites.Add(block);
+                        }
                     }
-                }
-                catch (Exception)
-                {
+                    to.Write(request);
+                    from.Write(ReadFrame(to));
                 }
             }
         }
