@@ -100,13 +100,7 @@ namespace Galrovo.Driver
         /// </summary>
         public bool ReadDword(uint addr, ref uint val)
         {
-            uint[] buf = new uint[1];
-            if (!ReadDwords(DevD, addr, buf, 1))
-            {
-                return false;
-            }
-            val = buf[0];
-            return true;
+            return ReadDword(DevD, addr, ref val);
         }
 
         /// <summary>
@@ -144,13 +138,7 @@ namespace Galrovo.Driver
         /// </summary>
         public bool ReadSDword(uint addr, ref uint val)
         {
-            uint[] buf = new uint[1];
-            if (!ReadDwords(DevSD, addr, buf, 1))
-            {
-                return false;
-            }
-            val = buf[0];
-            return true;
+            return ReadDword(DevSD, addr, ref val);
         }
 
         private bool ReadBit(byte device, uint addr, ref BIT_STA sta)
@@ -168,6 +156,17 @@ namespace Galrovo.Driver
         {
             byte[] resp = null;
             return Request(0x1401, 0x0001, device, addr, 1, new byte[] { (byte)((int)sta << 4) }, ref resp);
+        }
+
+        private bool ReadDword(byte device, uint addr, ref uint val)
+        {
+            uint[] buf = new uint[1];
+            if (!ReadDwords(device, addr, buf, 1))
+            {
+                return false;
+            }
+            val = buf[0];
+            return true;
         }
 
         private bool ReadDwords(byte device, uint addr, uint[] buf, int count)
