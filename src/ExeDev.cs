@@ -84,6 +84,11 @@ namespace Galrovo.MotionMidware
         {
             myExeDev.TcpSelect(tcpType);
         }
+
+        public void WobjSelect(int wobjId)
+        {
+            myExeDev.WobjSelect(wobjId);
+        }
         /*
             功能：启动jog运动
             参数： 
