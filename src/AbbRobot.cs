@@ -119,8 +119,7 @@ namespace Galrovo.MotionMidware
                 {
                     return false;
                 }
-                // Each early return after authority is taken skips AuthorityRelease, so a failed
-                // write can leave mastership held.
+                // A failed write after authority is taken gives the authority back before returning.
                 if (false == myAbbSDK.AuthorityQuery())
                 {
                     return false;
@@ -129,10 +128,12 @@ namespace Galrovo.MotionMidware
                 // and record type both use FIRE (5).
                 if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_fire_ctrl_para", (int)myMoveType, buf, bufCount))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.SetNum("g_cm_node_num", nodeNum + 1))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.AuthorityRelease())
@@ -305,9 +306,16 @@ namespace Galrovo.MotionMidware
                 return false;
             }
             param.speed = speed;
-            // Unlike Mov, a jog does not update myCurPos. Later relative moves will be computed
-            // from a position that no longer matches the arm.
-            return MovLine(param);
+            // Like Mov, a jog moves myCurPos once the command is accepted, so later relative
+            // moves start from where the arm went.
+            if (false == MovLine(param))
+            {
+                return false;
+            }
+            myCurPos.x += param.xDis;
+            myCurPos.y += param.yDis;
+            myCurPos.z += param.zDis;
+            return true;
         }
 
         /// <summary>
@@ -976,10 +984,12 @@ namespace Galrovo.MotionMidware
                 }
                 if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_line_para", (int)myMoveType, buf, bufCount))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.SetNum("g_cm_node_num", nodeNum + 1))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.AuthorityRelease())
@@ -1041,10 +1051,12 @@ namespace Galrovo.MotionMidware
                 }
                 if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_weave_para", (int)myMoveType, buf, bufCount))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.SetNum("g_cm_node_num", nodeNum + 1))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.AuthorityRelease())
@@ -1107,10 +1119,12 @@ namespace Galrovo.MotionMidware
                 }
                 if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_rec_para", (int)myMoveType, buf, bufCount))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.SetNum("g_cm_node_num", nodeNum + 1))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.AuthorityRelease())
@@ -1178,10 +1192,12 @@ namespace Galrovo.MotionMidware
                 }
                 if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_stack_para", (int)myMoveType, buf, bufCount))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.SetNum("g_cm_node_num", nodeNum + 1))
                 {
+                    myAbbSDK.AuthorityRelease();
                     return false;
                 }
                 if (false == myAbbSDK.AuthorityRelease())

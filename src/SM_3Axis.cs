@@ -156,7 +156,7 @@ namespace Galrovo.MotionMidware
                 // parameters. A partly filled array leaves zero divisors for PulseToPos.
                 if (!this.GetMotorPara((AxisType)index, ref this.myMotorParaArray[index]))
                 {
-                    myLog.DBP("获取电机[0]参数失败！\r\n", (AxisType)index);
+                    myLog.DBP("获取电机{0}参数失败！\r\n", (AxisType)index);
                     return false;
                 }
             }
@@ -472,7 +472,13 @@ namespace Galrovo.MotionMidware
 
         public override bool Jog(AxisType type, int dis, int speed)
         {
-            return MotorRun(type, dis, speed);
+            // The kept position follows a jog that was sent, so a later Mov measures from there.
+            bool result = MotorRun(type, dis, speed);
+            if (result && speed != 0 && dis != 0)
+            {
+                myMotorStaArray[(int)type].curPos += dis;
+            }
+            return result;
         }
 
         public override bool JogIsDone(AxisType type)
@@ -547,6 +553,13 @@ namespace Galrovo.MotionMidware
                 speedA = (int)(totalSpeed * Math.Abs(disA) / total);
                 speedB = (int)(totalSpeed * Math.Abs(disB) / total);
                 speedC = (int)(totalSpeed * Math.Abs(disC) / total);
+                // A short leg would truncate to 0, which MotorRun skips; it runs at 1 instead.
+                if (totalSpeed > 0)
+                {
+                    speedA = disA == 0 ? 0 : Math.Max(speedA, 1);
+                    speedB = disB == 0 ? 0 : Math.Max(speedB, 1);
+                    speedC = disC == 0 ? 0 : Math.Max(speedC, 1);
+                }
                 maxSpeed = Math.Max(speedA, speedB);
                 maxSpeed = Math.Max(maxSpeed, speedC);
                 // Each axis that is not the fastest is raised by the sub-motor factor. With the
@@ -767,6 +780,7 @@ namespace Galrovo.MotionMidware
                     checkZ = true;
                     break;
                 case CoordType.MT_XYZ:
+                case CoordType.MT_XYZ_ABS:
                     checkX = true;
                     checkY = true;
                     checkZ = true;
@@ -814,7 +828,7 @@ namespace Galrovo.MotionMidware
 
             if (!this.MotorIsStopped(type))
             {
-                myLog.DBP("[0]电机运行中，不允许设置位置！\r\n", type);
+                myLog.DBP("{0}电机运行中，不允许设置位置！\r\n", type);
                 return false;
             }
 

@@ -179,9 +179,14 @@ namespace Galrovo.MotionMidware
                     default:
                         return false;
                 }
-                // Jog moves through MoveLine, so the reset-relative offset grows, but myCurPos is
-                // left unchanged.
-                MoveLine(new double[] { deltaPos.x, deltaPos.y, deltaPos.z, deltaPos.rx, deltaPos.ry, deltaPos.rz }, speed);
+                // Jog moves through MoveLine, so the reset-relative offset grows, and myCurPos moves
+                // with it once the controller has taken the jog.
+                if (MoveLine(new double[] { deltaPos.x, deltaPos.y, deltaPos.z, deltaPos.rx, deltaPos.ry, deltaPos.rz }, speed))
+                {
+                    myCurPos.x += deltaPos.x;
+                    myCurPos.y += deltaPos.y;
+                    myCurPos.z += deltaPos.z;
+                }
                 myLog.DBP_Line("点动速度"+speed);
                 if (!myCMModeOn)
                 {
@@ -199,7 +204,7 @@ namespace Galrovo.MotionMidware
                 return false;
             }
         }
-        private void SendMoveLineTrigger(double[] position, int speed, int tr, int fb)
+        private bool SendMoveLineTrigger(double[] position, int speed, int tr, int fb)
         {
             bool[] FIO = _sdk.GetFlages();
             int fbData = _sdk.GetFeedback();
@@ -209,12 +214,13 @@ namespace Galrovo.MotionMidware
             while (fbData != 0)
             {
                 fbData = _sdk.GetFeedback();
+                FIO = _sdk.GetFlages();
                 // StopWaiting, set by SETStopWaiting from another thread, ends this wait early.
-                // The method then returns before the trigger is written, so neither the move nor
-                // the position offset is recorded.
+                // The method then returns false before the trigger is written, so neither the
+                // move nor the position offset is recorded.
                 if (FIO[0] == false || StopWaiting == true)
                 {
-                    return;
+                    return false;
                 }
             }
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + "get fb = 0");
@@ -261,9 +267,10 @@ namespace Galrovo.MotionMidware
             while (fbData != fb)
             {
                 fbData = _sdk.GetFeedback();
+                FIO = _sdk.GetFlages();
                 if (FIO[0] == false || StopWaiting == true)
                 {
-                    return;
+                    return false;
                 }
             }
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + @"get fb=" + fb);
@@ -283,6 +290,7 @@ namespace Galrovo.MotionMidware
             _currentPosition.x += (int)position[0];
             _currentPosition.y += (int)position[1];
             _currentPosition.z += (int)position[2];
+            return true;
         }
         private void SendCommandTrigger(int tr, int fb)
         {
@@ -292,6 +300,7 @@ namespace Galrovo.MotionMidware
             while (fbData != 0)
             {
                 fbData = _sdk.GetFeedback();
+                FIO = _sdk.GetFlages();
                 if (FIO[0] == false || StopWaiting == true)
                 {
                     return;
@@ -307,6 +316,7 @@ namespace Galrovo.MotionMidware
             while (fbData != fb)
             {
                 fbData = _sdk.GetFeedback();
+                FIO = _sdk.GetFlages();
                 if (FIO[0] == false || StopWaiting == true)
                 {
                     myLog.DBP_Line("没上使能跳出等待");
@@ -327,6 +337,7 @@ namespace Galrovo.MotionMidware
             while (feedbackData != 0)
             {
                 feedbackData = _sdk.GetFeedback();
+                FIO = _sdk.GetFlages();
                 if (FIO[0] == false || StopWaiting == true)
                 {
                     return;
@@ -342,6 +353,7 @@ namespace Galrovo.MotionMidware
             while (feedbackData != fb)
             {
                 feedbackData = _sdk.GetFeedback();
+                FIO = _sdk.GetFlages();
                 if (FIO[0] == false || StopWaiting == true)
                 {
                     return;
@@ -352,17 +364,17 @@ namespace Galrovo.MotionMidware
             _sdk.Write();
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + "set tr 0");
         }
-        private void MoveLine(double[] position, int speed)
+        private bool MoveLine(double[] position, int speed)
         {
             // Continuous mode uses trigger and feedback 12. A single move uses 1 and waits for
             // completion through Done.
             if (myCMModeOn == true)
             {
-                SendMoveLineTrigger(position, speed, 12, 12);
+                return SendMoveLineTrigger(position, speed, 12, 12);
             }
             else
             {
-                SendMoveLineTrigger(position, speed, 1, 1);
+                return SendMoveLineTrigger(position, speed, 1, 1);
             }
         }
 
@@ -464,9 +476,7 @@ namespace Galrovo.MotionMidware
                         while (trData != 0)
                         {
                             trData = _sdk.GetTrigger();
-                            // The abort test reads the flags fetched before the loop. If the
-                            // trigger never falls and StopWaiting is not set, this loop does not
-                            // end.
+                            flag = _sdk.GetFlages();
                             if (flag[0] == false || StopWaiting == true)
                             {
                                 break;
@@ -635,9 +645,12 @@ namespace Galrovo.MotionMidware
                         break;
                 }
                 myLog.DBP_Line(@"MoveLine: {0},{1},{2}.", moveDis[0], moveDis[1], moveDis[2]);
-                MoveLine(moveDis, speed);
-                // The tracked position is replaced with the target once the command has been
-                // issued.
+                // The tracked position is replaced with the target once the controller has taken
+                // the command.
+                if (!MoveLine(moveDis, speed))
+                {
+                    return false;
+                }
                 myCurPos = gotoPos;
                 return true;
             }
@@ -1546,6 +1559,7 @@ namespace Galrovo.MotionMidware
             while (fbData != 0)
             {
                 fbData = _sdk.GetFeedback();
+                flag = _sdk.GetFlages();
                 if (flag[0] == false || StopWaiting == true)
                 {
                     return;
@@ -1589,6 +1603,7 @@ namespace Galrovo.MotionMidware
             while (fbData != fb)
             {
                 fbData = _sdk.GetFeedback();
+                flag = _sdk.GetFlages();
                 if (flag[0] == false || StopWaiting == true)
                 {
                     return;

@@ -111,6 +111,9 @@ namespace Galrovo.Tests
             Assert.False(myRobot.JogIsDone(AxisType._Z));
             Set("g_move_type", "0");
             Assert.True(myRobot.JogIsDone(AxisType._Z));
+
+            Assert.True(myRobot.Mov(CoordType.MT_Z, Pos(1000, 1000, 1000, 10, 20, 30), 50));
+            Assert.Equal("[0,0,300,10,20,30,50,0]", Get("g_line_para")); // back up from the jog
         }
 
         [Fact]

@@ -128,6 +128,7 @@ namespace Galrovo.Tests
             Assert.True(myAxis.MovIsDone(CoordType.MT_XYZ));
             myPlc.M[202] = true;
             Assert.False(myAxis.MovIsDone(CoordType.MT_XYZ));
+            Assert.False(myAxis.MovIsDone(CoordType.MT_XYZ_ABS));
             Assert.True(myAxis.MovIsDone(CoordType.MT_XY));
         }
 
@@ -140,6 +141,10 @@ namespace Galrovo.Tests
 
             Assert.Equal(66, D(50));
             Assert.Equal(80, D(150));
+
+            Assert.True(myAxis.Mov(CoordType.MT_XY, At(60010, 180000, 0), 100));
+            Assert.Equal(1, D(50)); // a short leg still runs, at speed 1
+            Assert.Equal(10, D(52));
         }
 
         [Fact]
@@ -177,6 +182,9 @@ namespace Galrovo.Tests
             int pos = 0;
             Assert.True(myAxis.GetPos(AxisType._X, ref pos));
             Assert.Equal(1000, pos);
+
+            Assert.True(myAxis.Mov(CoordType.MT_X, At(3000, 0, 0), 10));
+            Assert.Equal(2 * sent, D(52)); // measured from where the jog went
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Galrovo.MotionMidware;
 using Galrovo.Stubs;
 using Xunit;
@@ -188,7 +189,10 @@ namespace Galrovo.Tests
             Assert.Equal(0, myCtrl.In[1]);
             Coord pos = new Coord();
             myRobot.GetPos(ref pos);
-            Assert.Equal(0, pos.y);
+            Assert.Equal(300, pos.y);
+
+            Assert.True(myRobot.Mov(CoordType.MT_Y, Pos(0, 500, 0), 50));
+            Assert.Equal(250f, Float(9)); // 200 more after the jog's 300
         }
 
         [Fact]
@@ -375,14 +379,27 @@ namespace Galrovo.Tests
         {
             myCtrl.In[0] = 9; // a feedback that never clears
             myRobot.SETStopWaiting();
-            Assert.True(myRobot.Mov(CoordType.MT_X, Pos(100, 0, 0), 50));
+            Assert.False(myRobot.Mov(CoordType.MT_X, Pos(100, 0, 0), 50));
             Assert.Empty(Triggers());
+            Coord pos = new Coord();
+            myRobot.GetPos(ref pos);
+            Assert.Equal(0, pos.x); // the target was never sent
 
             myRobot.Stop(AxisType._ALL);
             myCtrl.In[0] = 9;
             myCtrl.In[2] = 0; // flag 0 off: disabled
-            Assert.True(myRobot.Mov(CoordType.MT_X, Pos(100, 0, 0), 50));
+            Assert.False(myRobot.Mov(CoordType.MT_X, Pos(100, 0, 0), 50));
             Assert.Empty(Triggers());
+
+            myRobot.Stop(AxisType._ALL);
+            Thread.Sleep(1500); // the flag pulses' writes, which would clear the feedback, are over
+            myCtrl.In[0] = 9;
+            myCtrl.In[2] = 1;
+            Task<bool> mov = Task.Run(() => myRobot.Mov(CoordType.MT_X, Pos(100, 0, 0), 50));
+            Thread.Sleep(200);
+            myCtrl.In[2] = 0; // enable drops during the wait
+            Assert.True(mov.Wait(5000));
+            Assert.False(mov.Result);
         }
 
         [Fact]
