@@ -375,7 +375,7 @@ namespace Galrovo.Tests
         }
 
         [Fact]
-        public void HandshakeWaits_EndOnStopWaitingOrADisabledController()
+        public async Task HandshakeWaits_EndOnStopWaitingOrADisabledController()
         {
             myCtrl.In[0] = 9; // a feedback that never clears
             myRobot.SETStopWaiting();
@@ -398,8 +398,8 @@ namespace Galrovo.Tests
             Task<bool> mov = Task.Run(() => myRobot.Mov(CoordType.MT_X, Pos(100, 0, 0), 50));
             Thread.Sleep(200);
             myCtrl.In[2] = 0; // enable drops during the wait
-            Assert.True(mov.Wait(5000));
-            Assert.False(mov.Result);
+            Assert.Same(mov, await Task.WhenAny(mov, Task.Delay(5000)));
+            Assert.False(await mov);
         }
 
         [Fact]
