@@ -400,6 +400,8 @@ namespace Galrovo.Tests
             myCtrl.In[2] = 0; // enable drops during the wait
             Assert.Same(mov, await Task.WhenAny(mov, Task.Delay(5000)));
             Assert.False(await mov);
+            myRobot.GetPos(ref pos);
+            Assert.Equal(0, pos.x);
         }
 
         [Fact]
