@@ -206,7 +206,7 @@ namespace Galrovo.MotionMidware
         }
         private bool SendMoveLineTrigger(double[] position, int speed, int tr, int fb)
         {
-            bool[] FIO = _sdk.GetFlages();
+            bool[] FIO;
             int fbData = _sdk.GetFeedback();
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + "get fb=" + fbData);
             // The controller must report feedback 0 (idle) before a new trigger is written.
@@ -294,7 +294,7 @@ namespace Galrovo.MotionMidware
         }
         private void SendCommandTrigger(int tr, int fb)
         {
-            bool[] FIO = _sdk.GetFlages();
+            bool[] FIO;
             int fbData = _sdk.GetFeedback();
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + " get fb =" + fbData);
             while (fbData != 0)
@@ -331,7 +331,7 @@ namespace Galrovo.MotionMidware
         }
         private void SendFireOnCommandTrigger(int tr, int fb, int fireOnTime, int fireOffTime, float weldVoltage, float weldCurrent)
         {
-            bool[] FIO = _sdk.GetFlages();
+            bool[] FIO;
             int feedbackData = _sdk.GetFeedback();
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + @"get fb " + feedbackData);
             while (feedbackData != 0)
@@ -460,7 +460,7 @@ namespace Galrovo.MotionMidware
             {
                 if (_sdk.IsConnected())
                 {
-                    var flag = _sdk.GetFlages();
+                    bool[] flag;
                     var trData = _sdk.GetTrigger();
                     // Completion works as a reverse handshake. The controller raises trigger 1,
                     // this side answers feedback 1, waits for the trigger to fall to 0, then
@@ -1553,7 +1553,7 @@ namespace Galrovo.MotionMidware
 
         public void SendMoveLineTrigger1(double[] position, int speed, int tr, int fb)
         {
-            bool[] flag = _sdk.GetFlages();
+            bool[] flag;
             int fbData = _sdk.GetFeedback();
             myLog.DBP_Line(DateTime.Now.ToString("yyMMdd HH:mm:ss fff ") + "get fb " + fbData);
             while (fbData != 0)
