@@ -582,7 +582,7 @@ namespace Galrovo.MotionMidware
         bool Mov1D(CoordType type, Coord target, int speed)
         {
             int startPos = 0; /* 起始位置 */
-            int die = 0; /* 目标位置 */
+            int dest = 0; /* 目标位置 */
             int offsetPos = 0; /* 偏移量 */
 
             AxisType axis = AxisType._X;
@@ -590,25 +590,25 @@ namespace Galrovo.MotionMidware
             {
                 case CoordType.MT_X:
                     axis = AxisType._X;
-                    die = target.x;
+                    dest = target.x;
                     break;
                 case CoordType.MT_Y:
                     axis = AxisType._Y;
-                    die = target.y;
+                    dest = target.y;
                     break;
                 case CoordType.MT_Z:
                     axis = AxisType._Z;
-                    die = target.z;
+                    dest = target.z;
                     break;
             }
 
             startPos = myMotorStaArray[(int)axis].curPos;
-            offsetPos = die - startPos;
+            offsetPos = dest - startPos;
             // curPos is set to the target as soon as the command is accepted, not when the motion
             // ends. It also counts as reached when MotorRun skipped a zero-length move.
             if (MotorRun(axis, offsetPos, speed))
             {
-                myMotorStaArray[(int)axis].curPos = die;
+                myMotorStaArray[(int)axis].curPos = dest;
                 return true;
             }
             else
@@ -620,7 +620,7 @@ namespace Galrovo.MotionMidware
         bool Mov2D(CoordType type, Coord target, int speed)
         {
             int startPos = 0;
-            int dieA = 0, dieB = 0, offsetPosA = 0, offsetPosB = 0;
+            int destA = 0, destB = 0, offsetPosA = 0, offsetPosB = 0;
             int speedA = 0, speedB = 0;
             AxisType axisA, axisB;
             axisA = AxisType._X;
@@ -631,35 +631,35 @@ namespace Galrovo.MotionMidware
                 case CoordType.MT_XY:
                     axisA = AxisType._X;
                     axisB = AxisType._Y;
-                    dieA = target.x;
-                    dieB = target.y;
+                    destA = target.x;
+                    destB = target.y;
                     break;
                 case CoordType.MT_YZ:
                     axisA = AxisType._Y;
                     axisB = AxisType._Z;
-                    dieA = target.y;
-                    dieB = target.z;
+                    destA = target.y;
+                    destB = target.z;
                     break;
                 case CoordType.MT_XZ:
                     axisA = AxisType._X;
                     axisB = AxisType._Z;
-                    dieA = target.x;
-                    dieB = target.z;
+                    destA = target.x;
+                    destB = target.z;
                     break;
             }
 
             startPos = myMotorStaArray[(int)axisA].curPos;
-            offsetPosA = dieA - startPos;
+            offsetPosA = destA - startPos;
             startPos = myMotorStaArray[(int)axisB].curPos;
-            offsetPosB = dieB - startPos;
+            offsetPosB = destB - startPos;
 
             SpeedDecomposition2D(speed, offsetPosA, offsetPosB, ref speedA, ref speedB);
             // Axes are started one after another. If a later axis refuses, the earlier one is
             // already running while curPos stays at the old values.
             if (MotorRun(axisA, offsetPosA, speedA) && MotorRun(axisB, offsetPosB, speedB))
             {
-                myMotorStaArray[(int)axisA].curPos = dieA;
-                myMotorStaArray[(int)axisB].curPos = dieB;
+                myMotorStaArray[(int)axisA].curPos = destA;
+                myMotorStaArray[(int)axisB].curPos = destB;
                 return true;
             }
             else
