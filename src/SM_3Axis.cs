@@ -1096,7 +1096,7 @@ namespace Galrovo.MotionMidware
 
         public override bool CM_Clear()
         {
-            UInt32 cmCmdAddr = (UInt32)(996);
+            UInt32 cmCmdAddr = 996;
             UInt32[] d = new UInt32[2] { 0, 0 };
 
             if (this.myPLC.WriteDwordBuffer(cmCmdAddr, d, 2) == false)
@@ -1114,7 +1114,7 @@ namespace Galrovo.MotionMidware
         public override bool CM_GetNum(ref int num)
         {
             UInt32 val = 0;
-            UInt32 cmCmdAddr = (UInt32)(998);
+            UInt32 cmCmdAddr = 998;
 
             if (this.myPLC.ReadDword(cmCmdAddr, ref val) == false)
             {
@@ -1127,7 +1127,7 @@ namespace Galrovo.MotionMidware
 
         public override bool CM_SetNum(int num)
         {
-            UInt32 cmCmdAddr = (UInt32)(998);
+            UInt32 cmCmdAddr = 998;
 
             if (this.myPLC.WriteDword(cmCmdAddr, (UInt32)num) == false)
             {
@@ -1144,7 +1144,7 @@ namespace Galrovo.MotionMidware
 
         public override bool CM_Run()
         {
-            UInt32 cmRunAddr = (UInt32)1000;
+            UInt32 cmRunAddr = 1000;
 
             // M1000 is both the run trigger and the done flag. CM_IsDone reports completion once
             // the PLC clears it again.
@@ -1196,7 +1196,7 @@ namespace Galrovo.MotionMidware
 
         public override bool CM_IsDone()
         {
-            UInt32 cmDoneAddr = (UInt32)1000;
+            UInt32 cmDoneAddr = 1000;
             BIT_STA state = BIT_STA.RESET;
 
             if (this.myPLC.ReadM(cmDoneAddr, ref state) == false)
@@ -1213,7 +1213,7 @@ namespace Galrovo.MotionMidware
 
         public override bool Reset()
         {
-            UInt32 resetAddr = (UInt32)1002;
+            UInt32 resetAddr = 1002;
 
             if (this.myPLC.WriteM(resetAddr, BIT_STA.SET) == false)
             {
@@ -1242,7 +1242,7 @@ namespace Galrovo.MotionMidware
          */
         public override bool ResetIsDone()
         {
-            UInt32 doneAddr = (UInt32)1002;
+            UInt32 doneAddr = 1002;
             BIT_STA state = BIT_STA.RESET;
 
             if (this.myPLC.ReadM(doneAddr, ref state) == false)
