@@ -672,18 +672,18 @@ namespace Galrovo.MotionMidware
             int speedA = 0, speedB = 0, speedC = 0;
             int offsetPosA = 0, offsetPosB = 0, offsetPosC = 0;
 
-            offsetPosA = target.x - myMotorStaArray[0].curPos;
-            offsetPosB = target.y - myMotorStaArray[1].curPos;
-            offsetPosC = target.z - myMotorStaArray[2].curPos;
+            offsetPosA = target.x - myMotorStaArray[(int)AxisType._X].curPos;
+            offsetPosB = target.y - myMotorStaArray[(int)AxisType._Y].curPos;
+            offsetPosC = target.z - myMotorStaArray[(int)AxisType._Z].curPos;
 
             SpeedDecomposition3D(speed, offsetPosA, offsetPosB, offsetPosC, ref speedA, ref speedB, ref speedC);
             if (MotorRun(AxisType._X, offsetPosA, speedA) 
                 && MotorRun(AxisType._Y, offsetPosB, speedB)
                 && MotorRun(AxisType._Z, offsetPosC, speedC))
             {
-                myMotorStaArray[0].curPos = target.x;
-                myMotorStaArray[1].curPos = target.y;
-                myMotorStaArray[2].curPos = target.z;
+                myMotorStaArray[(int)AxisType._X].curPos = target.x;
+                myMotorStaArray[(int)AxisType._Y].curPos = target.y;
+                myMotorStaArray[(int)AxisType._Z].curPos = target.z;
 
                 return true;
             }
