@@ -497,7 +497,7 @@ namespace Galrovo.MotionMidware
             {
                 if (1 == motorPara.resetDir)
                 {
-                    dis = dis;
+                    // The sign is kept.
                 }
                 else
                 {
@@ -512,7 +512,7 @@ namespace Galrovo.MotionMidware
                 }
                 else
                 {
-                    dis = dis;
+                    // The sign is kept.
                 }
             }
         }
