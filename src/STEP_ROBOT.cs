@@ -548,8 +548,7 @@ namespace Galrovo.MotionMidware
             }
             else
             {
-                var done = Done();
-                return done;
+                return Done();
             }
         }
 
@@ -671,8 +670,7 @@ namespace Galrovo.MotionMidware
             }
             else
             {
-                var done = Done();
-                return done;
+                return Done();
             }
         }
 
