@@ -111,7 +111,7 @@ namespace Galrovo.MotionMidware
                 }
                 buf[bufCount++] = fireOnTime;
                 buf[bufCount++] = fireOffTime;
-                MoveType myMoveType = MoveType.FIRE;
+                MoveType moveType = MoveType.FIRE;
 
                 // The next free slot is the current count. Reading it before taking authority
                 // means a concurrent writer could race for the same slot.
@@ -126,7 +126,7 @@ namespace Galrovo.MotionMidware
                 }
                 // The buffer holds 3 values: on/off, fireOnTime, fireOffTime. The node's type tag
                 // and record type both use FIRE (5).
-                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_fire_ctrl_para", (int)myMoveType, buf, bufCount))
+                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)moveType, "g_fire_ctrl_para", (int)moveType, buf, bufCount))
                 {
                     myAbbSDK.AuthorityRelease();
                     return false;
@@ -953,7 +953,7 @@ namespace Galrovo.MotionMidware
         {
             int[] buf = new int[100];
             int bufCount = 0;
-            MoveType myMoveType;
+            MoveType moveType;
             double nodeNum = 0;
 
             // The order is fixed by g_line_para: x, y, z, rx, ry, rz, speed, abs. It is 8 values
@@ -966,7 +966,7 @@ namespace Galrovo.MotionMidware
             buf[bufCount++] = para.rz;
             buf[bufCount++] = para.speed;
             buf[bufCount++] = para.abs;
-            myMoveType = MoveType.LINE;
+            moveType = MoveType.LINE;
 
             // In combined mode the record becomes node number g_cm_node_num in g_cm_node_buf, and
             // the count is then advanced. Otherwise it is written to g_line_para and started
@@ -982,7 +982,7 @@ namespace Galrovo.MotionMidware
                 {
                     return false;
                 }
-                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_line_para", (int)myMoveType, buf, bufCount))
+                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)moveType, "g_line_para", (int)moveType, buf, bufCount))
                 {
                     myAbbSDK.AuthorityRelease();
                     return false;
@@ -1003,7 +1003,7 @@ namespace Galrovo.MotionMidware
                 // stale data. Short-circuiting stops at the first failure and skips the release.
                 if (false == myAbbSDK.AuthorityQuery()
                  || false == myAbbSDK.SetNumRecord("g_line_para", buf, bufCount)
-                 || false == myAbbSDK.SetNum("g_move_type", (int)myMoveType)
+                 || false == myAbbSDK.SetNum("g_move_type", (int)moveType)
                  || false == myAbbSDK.AuthorityRelease())
                 {
                     return false;
@@ -1021,7 +1021,7 @@ namespace Galrovo.MotionMidware
         {
             int[] buf = new int[100];
             int bufCount = 0;
-            MoveType myMoveType;
+            MoveType moveType;
             double nodeNum = 0;
 
             // The order must match g_weave_para: target, rotation, range, interval, angle, speed.
@@ -1036,7 +1036,7 @@ namespace Galrovo.MotionMidware
             buf[bufCount++] = para.interval;
             buf[bufCount++] = para.angle;
             buf[bufCount++] = para.speed;
-            myMoveType = MoveType.WEAVE;
+            moveType = MoveType.WEAVE;
 
             if (myCMModeOn)
             {
@@ -1049,7 +1049,7 @@ namespace Galrovo.MotionMidware
                 {
                     return false;
                 }
-                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_weave_para", (int)myMoveType, buf, bufCount))
+                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)moveType, "g_weave_para", (int)moveType, buf, bufCount))
                 {
                     myAbbSDK.AuthorityRelease();
                     return false;
@@ -1068,7 +1068,7 @@ namespace Galrovo.MotionMidware
             {
                 if (false == myAbbSDK.AuthorityQuery()
                  || false == myAbbSDK.SetNumRecord("g_weave_para", buf, bufCount)
-                 || false == myAbbSDK.SetNum("g_move_type", (int)myMoveType)
+                 || false == myAbbSDK.SetNum("g_move_type", (int)moveType)
                  || false == myAbbSDK.AuthorityRelease())
                 {
                     return false;
@@ -1086,7 +1086,7 @@ namespace Galrovo.MotionMidware
         {
             int[] buf = new int[100];
             int bufCount = 0;
-            MoveType myMoveType;
+            MoveType moveType;
             double nodeNum = 0;
 
             // The order must match g_rec_para: 13 values, ending with the cached starting
@@ -1104,7 +1104,7 @@ namespace Galrovo.MotionMidware
             buf[bufCount++] = para.curRx;
             buf[bufCount++] = para.curRy;
             buf[bufCount++] = para.curRz;
-            myMoveType = MoveType.REC;
+            moveType = MoveType.REC;
 
             if (myCMModeOn)
             {
@@ -1117,7 +1117,7 @@ namespace Galrovo.MotionMidware
                 {
                     return false;
                 }
-                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_rec_para", (int)myMoveType, buf, bufCount))
+                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)moveType, "g_rec_para", (int)moveType, buf, bufCount))
                 {
                     myAbbSDK.AuthorityRelease();
                     return false;
@@ -1136,7 +1136,7 @@ namespace Galrovo.MotionMidware
             {
                 if (false == myAbbSDK.AuthorityQuery()
                  || false == myAbbSDK.SetNumRecord("g_rec_para", buf, bufCount)
-                 || false == myAbbSDK.SetNum("g_move_type", (int)myMoveType)
+                 || false == myAbbSDK.SetNum("g_move_type", (int)moveType)
                  || false == myAbbSDK.AuthorityRelease())
                 {
                     return false;
@@ -1154,7 +1154,7 @@ namespace Galrovo.MotionMidware
         {
             int[] buf = new int[100];
             int bufCount = 0;
-            MoveType myMoveType;
+            MoveType moveType;
             double nodeNum = 0;
 
             // The order must match g_stack_para: 19 values, with fireCtrl last.
@@ -1177,7 +1177,7 @@ namespace Galrovo.MotionMidware
             buf[bufCount++] = para.curRy;
             buf[bufCount++] = para.curRz;
             buf[bufCount++] = para.fireCtrl;
-            myMoveType = MoveType.STACK;
+            moveType = MoveType.STACK;
 
             if (myCMModeOn)
             {
@@ -1190,7 +1190,7 @@ namespace Galrovo.MotionMidware
                 {
                     return false;
                 }
-                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)myMoveType, "g_stack_para", (int)myMoveType, buf, bufCount))
+                if (false == myAbbSDK.SetArrayOfEmbeddedRecord("g_cm_node_buf", (int)nodeNum, (int)moveType, "g_stack_para", (int)moveType, buf, bufCount))
                 {
                     myAbbSDK.AuthorityRelease();
                     return false;
@@ -1209,7 +1209,7 @@ namespace Galrovo.MotionMidware
             {
                 if (false == myAbbSDK.AuthorityQuery()
                  || false == myAbbSDK.SetNumRecord("g_stack_para", buf, bufCount)
-                 || false == myAbbSDK.SetNum("g_move_type", (int)myMoveType)
+                 || false == myAbbSDK.SetNum("g_move_type", (int)moveType)
                  || false == myAbbSDK.AuthorityRelease())
                 {
                     return false;
