@@ -497,7 +497,7 @@ namespace Galrovo.MotionMidware
         {
             // This reads the real robot pose, unlike GetPos, which returns the cache. Translation
             // is in mm times LenUnitScale; for example, 123.45 mm becomes 1234. Euler angles are
-            // multiplied by 10, so 90.0 becomes 900.
+            // multiplied by LenUnitScale too, so 90.0 becomes 900.
             ABB.Robotics.Controllers.RapidDomain.RobTarget absPos = myAbbSDK.GetAbsPos();
             double rz, ry, rx;
 
@@ -505,9 +505,9 @@ namespace Galrovo.MotionMidware
             pos.x = (int)(absPos.Trans.X * LenUnitScale);
             pos.y = (int)(absPos.Trans.Y * LenUnitScale);
             pos.z = (int)(absPos.Trans.Z * LenUnitScale);
-            pos.rx = (int)(rx * 10);
-            pos.ry = (int)(ry * 10);
-            pos.rz = (int)(rz * 10);
+            pos.rx = (int)(rx * LenUnitScale);
+            pos.ry = (int)(ry * LenUnitScale);
+            pos.rz = (int)(rz * LenUnitScale);
             return true;
         }
 
